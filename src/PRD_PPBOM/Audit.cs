@@ -51,7 +51,7 @@ namespace GZ_RennoLix_ORDER.PRD_PPBOM
                                 }
                                 if (item2["FNAME"].ToString() == "包装结构件仓" || item2["FNAME"].ToString() == "装配结构件仓")
                                 {
-                                    SqlManage.SqlManage.UpdatePRD_PPBOMFIssueTypeAndFBackFlushType(Context, Convert.ToString(item2["FENTRYID"]));
+                                    SqlManage.SqlManage.UpdatePRD_PPBOMFIssueTypeAndFBackFlushType(Context, Convert.ToString(item2["FENTRYID"]), Convert.ToString(sources[0]["FPrdOrgId"]));
                                 }
                             }
                         }

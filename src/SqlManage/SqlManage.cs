@@ -59,6 +59,27 @@ namespace GZ_RennoLix_ORDER.SqlManage
         }
 
         /// <summary>
+        /// 根据生产订单及其分录获取生产用料清单的车间名称
+        /// </summary>
+        /// <param name="FID">生产订单ID</param>
+        /// <param name="FENTRYID">生产订单分录ID</param>
+        public static DynamicObjectCollection GetPRD_PPBOMFWorkshopID(Context ctx, string FID, string FENTRYID)
+        {
+            string SqlStr = string.Format(@"/*dialect*/
+            SELECT C.FNAME AS FNAME,
+            A.FID AS FID,
+            A.FPrdOrgId AS FPrdOrgId,
+            D.FNAME AS OEGFNAME
+            FROM T_PRD_PPBOM A
+            INNER JOIN T_BD_DEPARTMENT_L C ON C.FDEPTID = A.FWORKSHOPID
+            INNER JOIN T_ORG_ORGANIZATIONS_L D ON A.FPRDORGID = D.FORGID
+            WHERE A.FMOID = @FID AND A.FMOENTRYID = @FENTRYID
+            ");
+            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID), new SqlParam("@FENTRYID", KDDbType.String, FENTRYID));
+            return resultData;
+        }
+
+        /// <summary>
         /// 根据FID查询生产用料清单的仓库名称
         /// </summary>
         /// <param name="ctx"></param>
@@ -197,6 +218,23 @@ namespace GZ_RennoLix_ORDER.SqlManage
             WHERE A.FID = @FID
             ");
             DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            return resultData;
+        }
+
+        /// <summary>
+        /// 根据委外订单及其分录获取委外用料清单对应的组织
+        /// </summary>
+        public static DynamicObjectCollection GetSUB_PPBOMFSubOrgId(Context ctx, string FID, string FENTRYID)
+        {
+            string SqlStr = string.Format(@"/*dialect*/
+            SELECT 
+            A.FID AS FID,
+            B.FNAME AS FNAME
+            FROM T_SUB_PPBOM A 
+            INNER JOIN T_ORG_ORGANIZATIONS_L B ON A.FSubOrgId = B.FORGID
+            WHERE A.FSUBREQID = @FID AND A.FSUBREQENTRYID = @FENTRYID
+            ");
+            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID), new SqlParam("@FENTRYID", KDDbType.String, FENTRYID));
             return resultData;
         }
 

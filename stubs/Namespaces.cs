@@ -1,0 +1,31 @@
+// Stand-in for the ERP host: namespaces that src/ imports but takes no type from. Each holds one
+// internal type so that the namespace exists in this assembly.
+namespace Kingdee.BOS.App.Core { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.App.Core.Enums { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.Core.Validation { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.Orm.Metadata.DataEntity { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.Orm.MetaModel { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.DataEntity.Metadata.BusinessEntity.Basic { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.Core.Metadata.EntityElement { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.Core.Enums { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.DataEntity.Entity { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.Core.Metadata.ElementService { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.Core.Metadata.ConvertElement.ServiceArgs { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.Contracts { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.Contracts.Report { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.Orm.Metadata.FieldElement { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.Orm.Metadata.EntityElement { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.Log.Core.Logging { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.JSON { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.Core.Utils { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.Core.Report.PlugIn.Args { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.Core.Permission { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.Core.NumberRule { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.Core.Notification { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.Core.List.PlugIn.Args { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.Core.DynamicForm.Operation { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.Core.CommonFilter { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.Core.Captcha.Plugin { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.Collections { internal static class NamespaceMarker { } }
+namespace Kingdee.BOS.BusinessEntity { internal static class NamespaceMarker { } }
