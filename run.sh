@@ -36,7 +36,9 @@ cat stubs/schema.sql sql/*.sql | client
 
 case "${1:-}" in
   test) dotnet test tests/Tests.csproj ;;
-  start) shift; dotnet build example/Example.csproj -v q -nologo -clp:ErrorsOnly -clp:NoSummary && mono example/bin/Debug/net48/Example.exe "$@" ;;
+  start) shift
+    build=$(dotnet build example/Example.csproj -nologo 2>&1) || { echo "$build"; exit 1; }
+    mono example/bin/Debug/net48/Example.exe "$@" ;;
   sql) shift; client -e "$*" ;;
   *) echo "usage: bash run.sh test | start ARGS | sql 'SQL'"; exit 2 ;;
 esac
