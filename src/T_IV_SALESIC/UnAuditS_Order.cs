@@ -51,9 +51,6 @@ namespace GZ_RennoLix_ORDER.T_IV_SALESIC
                         {
                             SqlManage.SqlManage.FalseUpSal_OrderKPJEAndKPSL(this.Context, Convert.ToString(item3["销售订单FID"]), Convert.ToString(item3["销售订单FENTRYID"]), Convert.ToString(item3["开票数量"]), Convert.ToString(item3["开票金额"]));
                         }
-                        // Leaves the loop over selected rows, so further selected invoices are not
-                        // processed once one red-less invoice has rolled back its order rows.
-                        break;
                     }
                 }
             }
