@@ -18,6 +18,7 @@ namespace Tests
         {
             Row("T_SAL_DELIVERYNOTICEFIN", "FID", fid, "FBILLALLAMOUNT", amount);
             Row("T_SAL_DELIVERYNOTICEENTRY", "FENTRYID", fid + 1, "FID", fid, "FSRCBILLNO", "XSDD001");
+            Row("T_SAL_DELIVERYNOTICEENTRY", "FENTRYID", fid + 2, "FID", fid, "FSRCBILLNO", "XSDD001");
         }
 
         private FormView Save(string salesRange, decimal amount, string billNo = null, int id = 0)

@@ -25,14 +25,14 @@ namespace GZ_ObrobexFHTZSava
         /// </summary>
         private double F_Amount;
         /// <summary>
-        /// Captured once when the plug-in is created, so every save from the same instance stamps
-        /// the same time.
+        /// Taken again at each save, so the stamp is the time of that save.
         /// </summary>
         private DateTime now = DateTime.Now;
 
         public override void BeforeSave(BeforeSaveEventArgs e)
         {
             base.BeforeSave(e);
+            now = DateTime.Now;
             //获取销售模式销售_BULK大货销售_INQUIRY询价
            var F_SalesRange= this.View.Model.GetValue("F_SalesRange");
             // The check only runs for sales range "GX"; any other value leaves the flag fields
@@ -100,13 +100,13 @@ namespace GZ_ObrobexFHTZSava
                         // excluded so it is not counted twice.
                         if (ObjectUtils.IsNullOrEmpty(this.View.Model.GetValue("FBillNo")))
                         {
-                            sql2 = "SELECT SUM(t1.FBillAllAmount) FBillAllAmount FROM T_SAL_DELIVERYNOTICEFIN t1 LEFT JOIN T_SAL_DELIVERYNOTICEENTRY t2 on t1.FID = t2.FID WHERE t2.FSRCBILLNO = @FBillNo And t2.FID != 0";
+                            sql2 = "SELECT ISNULL(SUM(t1.FBillAllAmount),0) FBillAllAmount FROM T_SAL_DELIVERYNOTICEFIN t1 WHERE t1.FID IN (SELECT t2.FID FROM T_SAL_DELIVERYNOTICEENTRY t2 WHERE t2.FSRCBILLNO = @FBillNo) And t1.FID != 0";
                             sqlParams = new SqlParam[] { new SqlParam("@FBillNo", KDDbType.String, srcBillNo.ToString()) };
                         }
                         else
                         {
                             string Id = (this.View.Model as IDynamicFormModel).DataObject["Id"].ToString();//当前发货通知单主键Id
-                            sql2 = "SELECT SUM(t1.FBillAllAmount) FBillAllAmount FROM T_SAL_DELIVERYNOTICEFIN t1 LEFT JOIN T_SAL_DELIVERYNOTICEENTRY t2 on t1.FID = t2.FID WHERE t2.FSRCBILLNO = @FBillNo And t1.FID != @FID";
+                            sql2 = "SELECT ISNULL(SUM(t1.FBillAllAmount),0) FBillAllAmount FROM T_SAL_DELIVERYNOTICEFIN t1 WHERE t1.FID IN (SELECT t2.FID FROM T_SAL_DELIVERYNOTICEENTRY t2 WHERE t2.FSRCBILLNO = @FBillNo) And t1.FID != @FID";
                             sqlParams = new SqlParam[] { new SqlParam("@FBillNo", KDDbType.String, srcBillNo.ToString()), new SqlParam("@FID", KDDbType.String, Id) };
                         }
                        
