@@ -31,6 +31,22 @@ namespace Tests
             Assert.Same(list, Host.Top);
         }
 
+        [Theory]
+        [InlineData("VRYF_tbButton_3", "F_SIGNINGTIME")]
+        [InlineData("VRYF_tbButton_5", "F_SFSIGNATURETIME")]
+        public void AClickWithNoDateChosenLeavesTheBillsAlone(string button, string column)
+        {
+            Row("T_SAL_OUTSTOCK", "FID", 100001, column, "2026-11-01");
+            ListView list = Host.OpenList("SAL_OUTSTOCK");
+            list.Select("100001");
+
+            list.Click(button);
+            Host.Top.Click("VRYF_tbButton");
+
+            Assert.Equal(new DateTime(2026, 11, 1), Value("SELECT " + column + " AS V FROM T_SAL_OUTSTOCK WHERE FID = @p0", 100001));
+            Assert.DoesNotContain("更新成功", Output);
+        }
+
         [Fact]
         public void AClickWithNothingSelectedOpensNoForm()
         {

@@ -46,6 +46,11 @@ namespace GZ_RennoLix_ORDER.SAL_OUTSTOCK
             if (e.BarItemKey.EqualsIgnoreCase("VRYF_tbButton"))
             {
                 object vrydate = this.View.Model.GetValue("F_VRYF_Date_qtr");
+                if (ObjectUtils.IsNullOrEmpty(vrydate))
+                {
+                    View.ShowMessage("请选择日期");
+                    return;
+                }
                 // Non-numeric ids are dropped because they are spliced into the SQL text. An empty
                 // selection produces "IN ()" and the SQL fails.
                 string fids = string.Join(",", (ListFidS ?? "").Split(',').Where(id => long.TryParse(id.Trim(), out _)));

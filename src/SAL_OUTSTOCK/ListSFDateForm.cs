@@ -47,6 +47,11 @@ namespace GZ_RennoLix_ORDER.SAL_OUTSTOCK
             if (e.BarItemKey.EqualsIgnoreCase("VRYF_tbButton"))
             {
                 object vrydate = this.View.Model.GetValue("F_VRYF_Date_qtr");
+                if (ObjectUtils.IsNullOrEmpty(vrydate))
+                {
+                    View.ShowMessage("请选择日期");
+                    return;
+                }
                 // Only numeric ids are kept, since they are spliced into the IN list rather than
                 // passed as parameters. If no id remains, the list is "IN ()" and the SQL fails.
                 string fids = string.Join(",", (ListFidS ?? "").Split(',').Where(id => long.TryParse(id.Trim(), out _)));
@@ -56,8 +61,8 @@ namespace GZ_RennoLix_ORDER.SAL_OUTSTOCK
                 WHERE FID IN ({fids})
             ";
 
-                // The date goes in as its string form. An empty date field writes an empty string.
-                // The success message is shown without checking how many rows changed.
+                // The date goes in as its string form. The success message is shown without
+                // checking how many rows changed.
                 var rs = DBServiceHelper.ExecuteDynamicObject(this.Context, strSql.ToString(), null, null, System.Data.CommandType.Text, new SqlParam("@SignTime", KDDbType.String, Convert.ToString(vrydate)));
                 View.ShowMessage("更新成功");
             }
