@@ -97,14 +97,16 @@ namespace Tests
 
         [Theory]
         [InlineData("SUB_SUBREQORDER", "600")]
-        [InlineData("SUB_PPBOM", "700,710")]
+        [InlineData("SUB_PPBOM", "720,700,710")]
         public void OutsourcingAuditsMarkEveryLineOfTheOrganisationsList(string formId, string ids)
         {
             Row("T_SUB_REQORDER", "FID", 600);
             Row("T_SUB_REQORDERENTRY", "FENTRYID", 601, "FID", 600);
             Row("T_SUB_REQORDERENTRY", "FENTRYID", 602, "FID", 600);
+            Row("T_SUB_REQORDERENTRY", "FENTRYID", 603, "FID", 600);
             OutsourcingList(700, 1, 601);
             OutsourcingList(710, 2, 602);
+            OutsourcingList(720, 3, 0);
 
             Host.RunOperation(formId, "Audit", ids.Split(','));
 

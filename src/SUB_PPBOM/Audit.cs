@@ -34,9 +34,9 @@ namespace GZ_RennoLix_ORDER.SUB_PPBOM
                     foreach (var item in documentInfos)
                     {
                         DynamicObjectCollection sources = SqlManage.SqlManage.GetSUB_PPBOMFSubOrgId(Context, item["FID"].ToString(), item["FENTRYID"].ToString());
-                        // Only the first row returned is checked, so a lookup that returns no rows
-                        // throws here.
-                        if (sources[0]["FNAME"].ToString() == "珠海派诺")
+                        // Only the first row returned is checked; an entry with no material list
+                        // row is skipped.
+                        if (sources.Count > 0 && sources[0]["FNAME"].ToString() == "珠海派诺")
                         {
                             SqlManage.SqlManage.UpdateSUB_PPBOMFIsKeyComponent(Context, sources[0]["FID"].ToString());
                         }

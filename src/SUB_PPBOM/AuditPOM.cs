@@ -22,8 +22,8 @@ namespace GZ_RennoLix_ORDER.SUB_PPBOM
             {
                 DynamicObject item1 = item.DataEntity;
                 DynamicObjectCollection result = SqlManage.SqlManage.GetSUB_PPBOMFSubOrgId(this.Context, item1["ID"].ToString());
-                // Only the first row is read, and an empty result throws, which stops the audit.
-                if (result[0]["FNAME"].ToString() == "珠海派诺")
+                // Only the first row is read; a list with no organisation row is skipped.
+                if (result.Count > 0 && result[0]["FNAME"].ToString() == "珠海派诺")
                 {
                     SqlManage.SqlManage.UpdateSUB_PPBOMFIsKeyComponent(this.Context, result[0]["FID"].ToString());
                 }
