@@ -4,16 +4,22 @@ namespace Tests
 {
     public class ReceivableTests : DbTest
     {
-        /// <summary>Receipt 10: 300 written off a receivable traced to an outbound entry of XSDD002, 500 straight on XSDD001.</summary>
+        /// <summary>
+        /// Receipt 10: 500 on a receivable whose entries trace 300 to an outbound entry of XSDD002 and 200 to one of
+        /// XSDD001, and 500 straight on XSDD001.
+        /// </summary>
         private static void Receipt(int saleOrgId)
         {
             Row("T_SAL_ORDER", "FID", 1, "FBILLNO", "XSDD001", "F_AMOUNT", 1000);
             Row("T_SAL_ORDER", "FID", 2, "FBILLNO", "XSDD002", "F_AMOUNT", 2000);
             Row("T_AR_RECEIVEBILL", "FID", 10, "FSALEORGID", saleOrgId, "FSETTLEORGID", saleOrgId);
-            Row("T_AR_RECEIVEBILLSRCENTRY", "FENTRYID", 11, "FID", 10, "FSRCBILLTYPEID", "AR_receivable", "FREALRECAMOUNTFOR", 300);
+            Row("T_AR_RECEIVEBILLSRCENTRY", "FENTRYID", 11, "FID", 10, "FSRCBILLTYPEID", "AR_receivable", "FREALRECAMOUNTFOR", 500);
             Row("T_AR_RECEIVEBILLSRCENTRY_LK", "FENTRYID", 11, "FSBILLID", 30);
             Row("T_AR_RECEIVEBILLSRCENTRY", "FENTRYID", 12, "FID", 10, "FSRCBILLTYPEID", "SAL_SaleOrder", "FSRCBILLNO", "XSDD001", "FREALRECAMOUNTFOR", 500);
             Receivable("T_SAL_OUTSTOCKENTRY_R", "FSOORDERNO", "XSDD002");
+            Row("T_AR_RECEIVABLEENTRY", "FENTRYID", 32, "FID", 30);
+            Row("T_AR_RECEIVABLEENTRY_LK", "FENTRYID", 32, "FSBILLID", 40, "FSID", 42, "FALLAMOUNTFOR_D", 200);
+            Row("T_SAL_OUTSTOCKENTRY_R", "FENTRYID", 42, "FID", 40, "FSOORDERNO", "XSDD001");
         }
 
         /// <summary>Receivable 30, entry 31, linked to entry 41 of bill 40 in that table with that order number.</summary>
@@ -32,7 +38,7 @@ namespace Tests
 
             Host.RunOperation("AR_RECEIVEBILL", "Audit", "10");
 
-            Assert.Equal(1500m, Number("F_AMOUNT", "T_SAL_ORDER", 1));
+            Assert.Equal(1700m, Number("F_AMOUNT", "T_SAL_ORDER", 1));
             Assert.Equal(2300m, Number("F_AMOUNT", "T_SAL_ORDER", 2));
         }
 

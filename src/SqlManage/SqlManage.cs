@@ -266,7 +266,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             string SqlStr = string.Format(@"/*dialect*/
             SELECT 
             G.FSoorDerno AS FSoorDerno --销售订单单据编号
-            ,B.FREALRECAMOUNTFOR AS FALLAMOUNTFOR_D --核销的价格
+            ,F.FALLAMOUNTFOR_D AS FALLAMOUNTFOR_D --核销的价格
             FROM T_AR_RECEIVEBILL A
             INNER JOIN T_AR_RECEIVEBILLSRCENTRY B ON A.FID = B.FID
             INNER JOIN T_AR_RECEIVEBILLSRCENTRY_LK C ON B.FENTRYID = C.FENTRYID -- 关联收款单的LK表
