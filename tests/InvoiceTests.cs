@@ -46,5 +46,17 @@ namespace Tests
             Assert.Equal(secondAmount, Number("F_F_INVOICEAMOUNT", "T_SAL_ORDERENTRY", 4, "FENTRYID"));
             Assert.Equal(secondAmount, Number("F_INVOICEAMOUNT", "T_SAL_ORDER", 3));
         }
+
+        [Fact]
+        public void RedInvoiceUnauditLeavesTheBlueInvoicesOtherEntriesAlone()
+        {
+            Row("T_IV_SALESICENTRY", "FENTRYID", 802, "FID", 800, "FPRICEQTY", 4, "FALLAMOUNTFOR", 400);
+            Row("T_IV_SALESICENTRY_LK", "FENTRYID", 802, "FSTABLENAME", "T_AR_RECEIVABLEENTRY", "FSBILLID", 32, "FSID", 33);
+
+            Host.RunOperation("IV_SALESIC", "UnAudit", "900");
+
+            Assert.Equal(6m, Number("F_INVOICEQTY", "T_SAL_ORDERENTRY", 2, "FENTRYID"));
+            Assert.Equal(4m, Number("F_INVOICEQTY", "T_SAL_ORDERENTRY", 4, "FENTRYID"));
+        }
     }
 }

@@ -463,12 +463,11 @@ namespace GZ_RennoLix_ORDER.SqlManage
             DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
 
 
-            // Reads every row in the table with no filter. Rows left by other bills or by
-            // concurrent calls come back as well.
+            // Reads only this red invoice's rows, so rows of other bills are not returned.
             string Str = string.Format(@"/*dialect*/
-            SELECT * FROM GZ_AuditTHHZFP
+            SELECT * FROM GZ_AuditTHHZFP WHERE 红字发票FID = @FID
             ");
-            DynamicObjectCollection resultDataTe = DBServiceHelper.ExecuteDynamicObject(ctx, Str.ToString());
+            DynamicObjectCollection resultDataTe = DBServiceHelper.ExecuteDynamicObject(ctx, Str.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
 
             return resultDataTe;
         }
@@ -500,10 +499,12 @@ namespace GZ_RennoLix_ORDER.SqlManage
             DynamicObjectCollection resultDataTe = DBServiceHelper.ExecuteDynamicObject(ctx, Str.ToString());
 
             string Stri = string.Format(@"/*dialect*/
-            SELECT * FROM TALVOTRA_AuditSal_OrderFP
+            SELECT A.* FROM TALVOTRA_AuditSal_OrderFP A
+            INNER JOIN GZ_AuditTHHZFP B ON A.开票FID = B.蓝字发票FID AND A.开票FENTRYID = B.蓝字发票FENTRYID
+            WHERE A.开票FID = @FID
             ");
-            // Unfiltered read of the whole table after the update.
-            DynamicObjectCollection resultDataI = DBServiceHelper.ExecuteDynamicObject(ctx, Stri.ToString());
+            // Only this blue invoice's entries that the red invoice reverses, after the update.
+            DynamicObjectCollection resultDataI = DBServiceHelper.ExecuteDynamicObject(ctx, Stri.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
             return resultDataI;
         }
 
@@ -571,14 +572,14 @@ namespace GZ_RennoLix_ORDER.SqlManage
             EXEC GetIV_SALESICSal_OrderFID_TALVOTRA @FID
             ");
             // The procedure fills TALVOTRA_AuditSal_OrderFP and its direct result is discarded.
-            // The SELECT below reads the table with no filter.
+            // The SELECT below reads this invoice's rows.
             DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
 
             //查询的是发票代表增票的时候获取单价，种票的时候获取开票金额
             string Stri = string.Format(@"/*dialect*/
-            SELECT * FROM TALVOTRA_AuditSal_OrderFP
+            SELECT * FROM TALVOTRA_AuditSal_OrderFP WHERE 开票FID = @FID
             ");
-            DynamicObjectCollection resultDataI = DBServiceHelper.ExecuteDynamicObject(ctx, Stri.ToString());
+            DynamicObjectCollection resultDataI = DBServiceHelper.ExecuteDynamicObject(ctx, Stri.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
             return resultDataI;
         }
 
