@@ -52,24 +52,24 @@ namespace GZ_RennoLix_ORDER.PRD_PPBOM
         public override void BeforeExecuteOperationTransaction(BeforeExecuteOperationTransaction e)
         {
             base.BeforeExecuteOperationTransaction(e);
-            foreach (ExtendedDataEntity var in e.SelectedRows)
+            foreach (ExtendedDataEntity selectedRow in e.SelectedRows)
             {
                 // 生产车间
                 string  G_workshop = "组装测试包装车间";
-                DynamicObject dataEntity = var.DataEntity;
-                DynamicObjectCollection xuha= SqlManage.SqlManage.GetPRD_PPBOMFWorkshopID(this.Context, Convert.ToString(dataEntity["ID"]));
+                DynamicObject dataEntity = selectedRow.DataEntity;
+                DynamicObjectCollection workshops= SqlManage.SqlManage.GetPRD_PPBOMFWorkshopID(this.Context, Convert.ToString(dataEntity["ID"]));
                 // Index 0 throws if the query returns no rows. Only this organisation name is
                 // handled; every other list is left unchanged.
-                if (xuha[0]["OEGFNAME"].ToString() == "珠海派诺")
+                if (workshops[0]["OEGFNAME"].ToString() == "珠海派诺")
                 {
-                    // Runs the same query as xuha again; the result is the same rows.
-                    DynamicObjectCollection xaha = SqlManage.SqlManage.GetPRD_PPBOMFWorkshopID(this.Context, Convert.ToString(dataEntity["ID"]));
+                    // Runs the same query as workshops again; the result is the same rows.
+                    DynamicObjectCollection workshopsAgain = SqlManage.SqlManage.GetPRD_PPBOMFWorkshopID(this.Context, Convert.ToString(dataEntity["ID"]));
                     // Only the assembly, test and packing workshop gets the per-warehouse line
                     // edits.
-                    if (xaha[0]["FNAME"].ToString() == G_workshop)
+                    if (workshopsAgain[0]["FNAME"].ToString() == G_workshop)
                     {
-                        DynamicObjectCollection xaxha = SqlManage.SqlManage.GetPRD_PPBOMFStockID(this.Context, Convert.ToString(xaha[0]["FID"]));
-                        foreach (DynamicObject i in xaxha)
+                        DynamicObjectCollection stockLines = SqlManage.SqlManage.GetPRD_PPBOMFStockID(this.Context, Convert.ToString(workshopsAgain[0]["FID"]));
+                        foreach (DynamicObject i in stockLines)
                         {
                             // Rules by the line's warehouse name: semi-finished goods get the
                             // key-component flag, packaging materials get the issue type, and
@@ -88,7 +88,7 @@ namespace GZ_RennoLix_ORDER.PRD_PPBOM
                             {
                                 // The production organisation id is passed so the backflush
                                 // setting is resolved for that organisation.
-                                SqlManage.SqlManage.UpdatePRD_PPBOMFIssueTypeAndFBackFlushType(this.Context, Convert.ToString(i["FENTRYID"]),Convert.ToString(xaha[0]["FPrdOrgId"]));
+                                SqlManage.SqlManage.UpdatePRD_PPBOMFIssueTypeAndFBackFlushType(this.Context, Convert.ToString(i["FENTRYID"]),Convert.ToString(workshopsAgain[0]["FPrdOrgId"]));
                                 SqlManage.SqlManage.UpdateFSRCTRANSSTOCKID(this.Context, Convert.ToString(i["FENTRYID"]));//更新领料仓库为包装结构件仓||装配结构件仓
                                 SqlManage.SqlManage.UpdateFSTOCKID(this.Context, Convert.ToString(i["FENTRYID"]));//更新补料仓库为包装结构件仓||装配结构件仓
                             }
@@ -100,16 +100,16 @@ namespace GZ_RennoLix_ORDER.PRD_PPBOM
                 }
                 // Queried a third time. A list from the assembly workshop falls through here, but
                 // none of the three names below matches it.
-                DynamicObjectCollection xiha = SqlManage.SqlManage.GetPRD_PPBOMFWorkshopID(this.Context, Convert.ToString(dataEntity["ID"]));
-                if (xiha[0]["OEGFNAME"].ToString() == "珠海派诺")
+                DynamicObjectCollection workshopsForList = SqlManage.SqlManage.GetPRD_PPBOMFWorkshopID(this.Context, Convert.ToString(dataEntity["ID"]));
+                if (workshopsForList[0]["OEGFNAME"].ToString() == "珠海派诺")
                 {
                     // Welding, SMT and energy-storage workshops get the key-component flag set on
                     // the whole list, not on each line.
-                    if ((xuha[0]["FNAME"].ToString() == "焊接车间")
-                    || (xuha[0]["FNAME"].ToString() == "贴片车间")
-                    || (xuha[0]["FNAME"].ToString() == "储能车间"))
+                    if ((workshops[0]["FNAME"].ToString() == "焊接车间")
+                    || (workshops[0]["FNAME"].ToString() == "贴片车间")
+                    || (workshops[0]["FNAME"].ToString() == "储能车间"))
                     {
-                        SqlManage.SqlManage.UpdatePRD_PPBOMFIDFIsKeyComponent(this.Context, xuha[0]["FID"].ToString());    
+                        SqlManage.SqlManage.UpdatePRD_PPBOMFIDFIsKeyComponent(this.Context, workshops[0]["FID"].ToString());    
                     }
                 }
             }

@@ -28,13 +28,13 @@ namespace GZ_RennoLix_ORDER.RECEIVEBILL
         public override void AfterExecuteOperationTransaction(AfterExecuteOperationTransaction e)
         {
             base.AfterExecuteOperationTransaction(e);
-            foreach (ExtendedDataEntity var in e.SelectedRows)
+            foreach (ExtendedDataEntity selectedRow in e.SelectedRows)
             {
-                DynamicObject dataEntity = var.DataEntity;
-                DynamicObjectCollection xuha = SqlManage.SqlManage.GetRECEIVEBILLFSRCBILLNOAndFREALRECAMOUNTFOR(this.Context, Convert.ToString(dataEntity["Id"]));
-                if (xuha.Count > 0)
+                DynamicObject dataEntity = selectedRow.DataEntity;
+                DynamicObjectCollection orderLinks = SqlManage.SqlManage.GetRECEIVEBILLFSRCBILLNOAndFREALRECAMOUNTFOR(this.Context, Convert.ToString(dataEntity["Id"]));
+                if (orderLinks.Count > 0)
                 {
-                    foreach (DynamicObject i in xuha)
+                    foreach (DynamicObject i in orderLinks)
                     {
                         // A null order number or amount throws and aborts the rest of the batch.
                         SqlManage.SqlManage.UpdateOrderF_AMOUNTNew(this.Context, i["FSoorDerno"].ToString(), i["FALLAMOUNTFOR_D"].ToString());
@@ -42,10 +42,10 @@ namespace GZ_RennoLix_ORDER.RECEIVEBILL
                 }
                 // The second set goes by source bill number; an order found in both sets is
                 // updated twice.
-                DynamicObjectCollection xuha1 = SqlManage.SqlManage.GetRECEIVEBILLFSRCBILLNOS(this.Context, Convert.ToString(dataEntity["Id"]));
-                if (xuha1.Count > 0)
+                DynamicObjectCollection sourceBills = SqlManage.SqlManage.GetRECEIVEBILLFSRCBILLNOS(this.Context, Convert.ToString(dataEntity["Id"]));
+                if (sourceBills.Count > 0)
                 {
-                    foreach (DynamicObject i in xuha1)
+                    foreach (DynamicObject i in sourceBills)
                     {
                         SqlManage.SqlManage.UpdateOrderF_AMOUNTNew(this.Context, i["FSRCBILLNO"].ToString(), i["FREALRECAMOUNTFOR_S"].ToString());
                     }

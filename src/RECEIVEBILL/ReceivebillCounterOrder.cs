@@ -28,13 +28,13 @@ namespace GZ_RennoLix_ORDER.RECEIVEBILL
         public override void AfterExecuteOperationTransaction(AfterExecuteOperationTransaction e)
         {
             base.AfterExecuteOperationTransaction(e);
-            foreach (ExtendedDataEntity var in e.SelectedRows)
+            foreach (ExtendedDataEntity selectedRow in e.SelectedRows)
             {
-                DynamicObject dataEntity = var.DataEntity;
-                DynamicObjectCollection xuha1 = SqlManage.SqlManage.GetRECEIVEBILLFSRCBILLNOAndFREALRECAMOUNTFOR(this.Context, Convert.ToString(dataEntity["Id"]));
-                if (xuha1.Count > 0)
+                DynamicObject dataEntity = selectedRow.DataEntity;
+                DynamicObjectCollection orderLinks = SqlManage.SqlManage.GetRECEIVEBILLFSRCBILLNOAndFREALRECAMOUNTFOR(this.Context, Convert.ToString(dataEntity["Id"]));
+                if (orderLinks.Count > 0)
                 {
-                    foreach (DynamicObject i in xuha1)
+                    foreach (DynamicObject i in orderLinks)
                     {
                         // The first set of rows is keyed by sales order number with the total
                         // amount.
@@ -43,10 +43,10 @@ namespace GZ_RennoLix_ORDER.RECEIVEBILL
                 }
                 // The second set is keyed by source bill number with the actual received amount.
                 // Orders present in both sets get both updates.
-                DynamicObjectCollection xuha2 = SqlManage.SqlManage.GetRECEIVEBILLFSRCBILLNOS(this.Context, Convert.ToString(dataEntity["Id"]));
-                if (xuha2.Count > 0)
+                DynamicObjectCollection sourceBills = SqlManage.SqlManage.GetRECEIVEBILLFSRCBILLNOS(this.Context, Convert.ToString(dataEntity["Id"]));
+                if (sourceBills.Count > 0)
                 {
-                    foreach (DynamicObject i in xuha2)
+                    foreach (DynamicObject i in sourceBills)
                     {
                         SqlManage.SqlManage.UpdateOrderF_AMOUNTOld(this.Context, i["FSRCBILLNO"].ToString(), i["FREALRECAMOUNTFOR_S"].ToString());
                     }

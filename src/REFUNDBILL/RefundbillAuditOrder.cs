@@ -28,13 +28,13 @@ namespace GZ_RennoLix_ORDER.REFUNDBILL
         public override void AfterExecuteOperationTransaction(AfterExecuteOperationTransaction e)
         {
             base.AfterExecuteOperationTransaction(e);
-            foreach (ExtendedDataEntity var in e.SelectedRows)
+            foreach (ExtendedDataEntity selectedRow in e.SelectedRows)
             {
-                DynamicObject dataEntity = var.DataEntity;
-                DynamicObjectCollection xuha1 = SqlManage.SqlManage.GetREFUNDBILLFSRCBILLNOS(this.Context, Convert.ToString(dataEntity["Id"]));
-                if (xuha1.Count > 0)
+                DynamicObject dataEntity = selectedRow.DataEntity;
+                DynamicObjectCollection orderLinks = SqlManage.SqlManage.GetREFUNDBILLFSRCBILLNOS(this.Context, Convert.ToString(dataEntity["Id"]));
+                if (orderLinks.Count > 0)
                 {
-                    foreach (DynamicObject i in xuha1)
+                    foreach (DynamicObject i in orderLinks)
                     {
                         // Throws on a null order number or amount in any row; the rest of that
                         // batch is then skipped.

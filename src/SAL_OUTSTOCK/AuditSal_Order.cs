@@ -57,14 +57,14 @@ namespace GZ_RennoLix_ORDER.SAL_OUTSTOCK
         public override void AfterExecuteOperationTransaction(AfterExecuteOperationTransaction e)
         {
             base.AfterExecuteOperationTransaction(e);
-            foreach (ExtendedDataEntity var in e.SelectedRows)
+            foreach (ExtendedDataEntity selectedRow in e.SelectedRows)
             {
-                DynamicObject dataEntity = var.DataEntity;
-                DynamicObjectCollection xuha = SqlManage.SqlManage.GetSal_ORderFEntryIdAndFid(this.Context, Convert.ToString(dataEntity["ID"]));
+                DynamicObject dataEntity = selectedRow.DataEntity;
+                DynamicObjectCollection orderEntries = SqlManage.SqlManage.GetSal_ORderFEntryIdAndFid(this.Context, Convert.ToString(dataEntity["ID"]));
                 // Bills with no linked sales order lines do nothing.
-                if (xuha.Count != 0)
+                if (orderEntries.Count != 0)
                 {
-                    foreach (DynamicObject i in xuha)
+                    foreach (DynamicObject i in orderEntries)
                     {
                         // Each entry is updated on its own; an error on one line stops the
                         // remaining lines and bills.
