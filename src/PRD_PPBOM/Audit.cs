@@ -27,14 +27,13 @@ namespace GZ_RennoLix_ORDER.PRD_PPBOM
                 DynamicObjectCollection documentInfos = SqlManage.SqlManage.GetPRD_MOFIDAndFENTRYID(Context, Convert.ToString(bill["Id"]));
                 if (documentInfos.Count > 0) 
                 {
-                    // Holds a workshop name, not a stock location, despite the variable name.
-                    string stockName = "组装测试包装车间";
+                    string workshopName = "组装测试包装车间";
                     foreach (var item in documentInfos)
                     {
                         DynamicObjectCollection sources = SqlManage.SqlManage.GetPRD_PPBOMFWorkshopID(Context, Convert.ToString(item["FID"]), Convert.ToString(item["FENTRYID"]));
                         // The first rule applies only when the order entry's workshop has exactly
                         // this name.
-                        if (sources[0]["FNAME"].ToString() == stockName) 
+                        if (sources[0]["FNAME"].ToString() == workshopName) 
                         {
                             DynamicObjectCollection sources2 = SqlManage.SqlManage.GetPRD_PPBOMFStockID(Context, Convert.ToString(sources[0]["FID"]));
                             // One line can match at most one stock name, so at most one of the
