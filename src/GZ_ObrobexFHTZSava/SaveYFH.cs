@@ -61,8 +61,7 @@ namespace GZ_ObrobexFHTZSava
                     {
                         continue;
                     }
-                    string NWKSProPay = "预付";
-                    if (item["FNAME"].ToString().Contains(NWKSProPay))
+                    if (item["FNAME"].ToString().Contains("预付"))
                     {
                         // Sums the advance amounts of every plan line whose condition name
                         // contains "预付", not just the current row.
@@ -87,10 +86,9 @@ namespace GZ_ObrobexFHTZSava
                             }
                         }
                     }
-                    string KdhType = "款到发货";
                     // A condition name containing both keywords runs both branches, and this
                     // branch overwrites the flag.
-                    if (item["FNAME"].ToString().Contains(KdhType))
+                    if (item["FNAME"].ToString().Contains("款到发货"))
                     {
                         double FBillAllAmount1 = Convert.ToDouble(this.View.Model.GetValue("FBillAllAmount"));//当前发货通知单价税合计
                         string sql2;
@@ -105,7 +103,7 @@ namespace GZ_ObrobexFHTZSava
                         }
                         else
                         {
-                            string Id = (this.View.Model as IDynamicFormModel).DataObject["Id"].ToString();//当前发货通知单主键Id
+                            string Id = this.View.Model.DataObject["Id"].ToString();//当前发货通知单主键Id
                             sql2 = "SELECT ISNULL(SUM(t1.FBillAllAmount),0) FBillAllAmount FROM T_SAL_DELIVERYNOTICEFIN t1 WHERE t1.FID IN (SELECT t2.FID FROM T_SAL_DELIVERYNOTICEENTRY t2 WHERE t2.FSRCBILLNO = @FBillNo) And t1.FID != @FID";
                             sqlParams = new SqlParam[] { new SqlParam("@FBillNo", KDDbType.String, srcBillNo.ToString()), new SqlParam("@FID", KDDbType.String, Id) };
                         }
