@@ -62,7 +62,7 @@ namespace GZ_RennoLix_ORDER.SAL_OUTSTOCK
 
                 // The date is sent as a string parameter. No row count is checked before the
                 // success message.
-                var rs = DBServiceHelper.ExecuteDynamicObject(this.Context, strSql.ToString(), null, null, System.Data.CommandType.Text, new SqlParam("@SignTime", KDDbType.String, Convert.ToString(vrydate)));
+                DBServiceHelper.ExecuteDynamicObject(this.Context, strSql, null, null, System.Data.CommandType.Text, new SqlParam("@SignTime", KDDbType.String, Convert.ToString(vrydate)));
                 View.ShowMessage("更新成功");
             }
         }

@@ -63,7 +63,7 @@ namespace GZ_RennoLix_ORDER.SAL_OUTSTOCK
 
                 // The date goes in as its string form. The success message is shown without
                 // checking how many rows changed.
-                var rs = DBServiceHelper.ExecuteDynamicObject(this.Context, strSql.ToString(), null, null, System.Data.CommandType.Text, new SqlParam("@SignTime", KDDbType.String, Convert.ToString(vrydate)));
+                DBServiceHelper.ExecuteDynamicObject(this.Context, strSql, null, null, System.Data.CommandType.Text, new SqlParam("@SignTime", KDDbType.String, Convert.ToString(vrydate)));
                 View.ShowMessage("更新成功");
             }
         }
