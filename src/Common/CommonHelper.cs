@@ -18,7 +18,7 @@ namespace GZ_RennoLix_ORDER.Common
         /// row; the Word table whose row holds the second table's {Column} placeholders gets one
         /// filled copy of that row per data row, and the placeholder row is dropped.
         /// </summary>
-        public static void DolondWord(string templatePath, DataSet data, string filePath, string templateCode)
+        public static void DownloadWord(string templatePath, DataSet data, string filePath, string templateCode)
         {
             using (DocX document = DocX.Load(templatePath))
             {

@@ -90,7 +90,7 @@ namespace GZ_RennoLix_ORDER.SAL_QUOTATION
                     // The file name is date-contract number-project-customer-salesperson, for
                     // example 2024-05-06-HT01-ProjectA-CustomerB-Smith.docx, kept in a folder per
                     // data centre, bill number and today's date.
-                    string pictureFile1 = string.Format("D:\\导出Word\\{0}\\{1}\\{2}\\{3}年\\{4}月\\{5}日\\{6}.docx",
+                    string archivePath = string.Format("D:\\导出Word\\{0}\\{1}\\{2}\\{3}年\\{4}月\\{5}日\\{6}.docx",
                     base.Context.DataCenterName,
                     "销售报价单",
                     View.Model.DataObject["Billno"],
@@ -113,45 +113,44 @@ namespace GZ_RennoLix_ORDER.SAL_QUOTATION
                     // Index 0 throws if the procedure returns no rows for this bill number.
                     string fqutationtypeid = Convert.ToString(getqutation[0]["FNUMBER"]);
                     //根据报价单单据类型，是否含施工，不含施工的条件获取word模板编号
-                    string fnumber1 = "";
+                    string templateCode = "";
                     // Template code rule: type C always uses XNC. Type CS needs one of the two
                     // checkboxes, and the "excludes construction" box wins if both are ticked. Any
                     // other type, or CS with neither box ticked, leaves the code empty, and the
                     // lookup below is expected to find nothing.
                     if (fqutationtypeid == "C")
                     {
-                        fnumber1 = "XNC";
+                        templateCode = "XNC";
                     }
                     if (fqutationtypeid == "CS")
                     {
                         if (BHSGHTSF == "True")
                         {
-                            fnumber1 = "XNSGCS";
+                            templateCode = "XNSGCS";
                         }
                         else if (HSGHTSF == "True")
                         {
-                            fnumber1 = "XNTSCS";
+                            templateCode = "XNTSCS";
                         }
                     }
-                    DynamicObjectCollection TempModelDataObjs = SqlManage.SqlManage.GetTempModelPath(Context, fnumber1);
+                    DynamicObjectCollection TempModelDataObjs = SqlManage.SqlManage.GetTempModelPath(Context, templateCode);
                     if (TempModelDataObjs.Count == 0)
                     {
                         View.ShowErrMessage("找不到对应的word模板,CS模版需勾选是否不含施工或是否含施工复选框。");
                     }
                     else
                     {
-                        DataSet TempModelDataObj = SqlManage.SqlManage.GetTempModelData(Context, Convert.ToString(View.Model.DataObject["Id"]), fnumber1);
+                        DataSet TempModelDataObj = SqlManage.SqlManage.GetTempModelData(Context, Convert.ToString(View.Model.DataObject["Id"]), templateCode);
                         // 拼回带目录的路径
-                        string pathOnly = pictureFile1;
-                        string physicalPath = Kingdee.BOS.Util.PathUtils.GetPhysicalPath(KeyConst.TEMPFILEPATH, Path.GetFileName(pathOnly));
-                        string serverPath = Kingdee.BOS.Util.PathUtils.GetServerPath(KeyConst.TEMPFILEPATH, Path.GetFileName(pathOnly));
+                        string physicalPath = Kingdee.BOS.Util.PathUtils.GetPhysicalPath(KeyConst.TEMPFILEPATH, Path.GetFileName(archivePath));
+                        string serverPath = Kingdee.BOS.Util.PathUtils.GetServerPath(KeyConst.TEMPFILEPATH, Path.GetFileName(archivePath));
                         // The document is written twice: once to the archive path on drive D, and
                         // once to the server temp folder that the download form reads.
-                        CommonHelper.DolondWord(Convert.ToString(TempModelDataObjs[0]["FTempPath"]), TempModelDataObj, pictureFile1, fnumber1);
-                        CommonHelper.DolondWord(Convert.ToString(TempModelDataObjs[0]["FTempPath"]), TempModelDataObj, physicalPath, fnumber1);
+                        CommonHelper.DownloadWord(Convert.ToString(TempModelDataObjs[0]["FTempPath"]), TempModelDataObj, archivePath, templateCode);
+                        CommonHelper.DownloadWord(Convert.ToString(TempModelDataObjs[0]["FTempPath"]), TempModelDataObj, physicalPath, templateCode);
 
-                        // pictureFile1 is built by string.Format, so this is always true here.
-                        if (!string.IsNullOrEmpty(pictureFile1))
+                        // archivePath is built by string.Format, so this is always true here.
+                        if (!string.IsNullOrEmpty(archivePath))
                         {
                             DynamicFormShowParameter bi = new DynamicFormShowParameter();
                             bi.FormId = "BOS_FileDownload";
