@@ -30,7 +30,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             WHERE A.FID = @FID");
             // Returns one row per entry of the production order. An order with no entries returns
             // an empty collection, because the join is an inner join.
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
             return resultData;
         }
 
@@ -54,7 +54,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             INNER JOIN T_ORG_ORGANIZATIONS_L D ON A.FPRDORGID = D.FORGID
             WHERE A.FID = @FID
             ");
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
             return resultData;
         }
 
@@ -75,7 +75,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             INNER JOIN T_ORG_ORGANIZATIONS_L D ON A.FPRDORGID = D.FORGID
             WHERE A.FMOID = @FID AND A.FMOENTRYID = @FENTRYID
             ");
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID), new SqlParam("@FENTRYID", KDDbType.String, FENTRYID));
+            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID), new SqlParam("@FENTRYID", KDDbType.String, FENTRYID));
             return resultData;
         }
 
@@ -99,7 +99,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             INNER JOIN T_BD_STOCK_L CL ON C.FSTOCKID = CL.FSTOCKID  --关联仓库信息表，获取仓库名称
             WHERE A.FID = @FID
             ");
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
             return resultData;
         }
 
@@ -115,7 +115,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             SET FIsKeyComponent = '1'
             WHERE FENTRYID = @FENTRYID
             ");
-            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FENTRYID", KDDbType.String, FENTRYID));
+            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FENTRYID", KDDbType.String, FENTRYID));
         }
 
 
@@ -129,7 +129,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             SET FIssueType = '7'
             WHERE FENTRYID = @FENTRYID
             ");
-            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FENTRYID", KDDbType.String, FENTRYID));
+            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FENTRYID", KDDbType.String, FENTRYID));
         }
         /// <summary>
         /// 更新生产用料清单车间领料类型及默认调出组织及倒冲类型
@@ -143,7 +143,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             SET FIssueType = '4',FBackFlushType = '3',FSrcTransOrgId = @ZZID
             WHERE FENTRYID = @FENTRYID
             ");
-            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FENTRYID", KDDbType.String, FENTRYID), new SqlParam("@ZZID", KDDbType.String, ZZID));
+            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FENTRYID", KDDbType.String, FENTRYID), new SqlParam("@ZZID", KDDbType.String, ZZID));
         }
         /// <summary>
         /// 更新生产用料调出即为领出仓库
@@ -157,7 +157,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             SET FSRCTRANSSTOCKID = FSTOCKID
             WHERE FENTRYID = @FENTRYID
             ");
-            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FENTRYID", KDDbType.String, FENTRYID));
+            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FENTRYID", KDDbType.String, FENTRYID));
         }
         /// <summary>
         /// 更新FSTOCKID仓库ID
@@ -170,7 +170,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             SET FSTOCKID = '1442951'
             WHERE FENTRYID = @FENTRYID
             ");
-            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FENTRYID", KDDbType.String, FENTRYID));
+            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FENTRYID", KDDbType.String, FENTRYID));
         }
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             SET FIsKeyComponent = '1'
             WHERE FID = @FID
             ");
-            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
         }
 
         /// <summary>
@@ -200,7 +200,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             INNER JOIN T_SUB_REQORDERENTRY B ON A.FID = B.FID
             WHERE A.FID = @FID
             ");
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
             return resultData;
         }
 
@@ -217,7 +217,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             INNER JOIN T_ORG_ORGANIZATIONS_L B ON A.FSubOrgId = B.FORGID
             WHERE A.FID = @FID
             ");
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
             return resultData;
         }
 
@@ -234,7 +234,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             INNER JOIN T_ORG_ORGANIZATIONS_L B ON A.FSubOrgId = B.FORGID
             WHERE A.FSUBREQID = @FID AND A.FSUBREQENTRYID = @FENTRYID
             ");
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID), new SqlParam("@FENTRYID", KDDbType.String, FENTRYID));
+            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID), new SqlParam("@FENTRYID", KDDbType.String, FENTRYID));
             return resultData;
         }
 
@@ -249,7 +249,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             SET FIsKeyComponent = '1'
             WHERE FID = @FID
             ");
-            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
         }
         /// <summary>
         /// 获取收款单上游单据编号及本次合同金额
@@ -276,7 +276,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             INNER JOIN T_SAL_OUTSTOCKENTRY_R G ON  G.FID = F.FSBILLID AND F.FSID = G.FENTRYID
             WHERE A.FID = @FID AND B.FSRCBILLTYPEID = 'AR_receivable' AND A.FSALEORGID <> '100302'
             ");
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
             return resultData;
         }
 
@@ -294,7 +294,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             ");
             // The amount is sent as a string and the database converts it inside the arithmetic. A
             // value that cannot be converted makes the statement fail.
-            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@Fbillno", KDDbType.String, Fbillno), new SqlParam("@FREALRECAMOUNTFOR", KDDbType.String, FREALRECAMOUNTFOR));
+            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@Fbillno", KDDbType.String, Fbillno), new SqlParam("@FREALRECAMOUNTFOR", KDDbType.String, FREALRECAMOUNTFOR));
         }
 
         /// <summary>
@@ -309,7 +309,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             SET F_AMOUNT = F_AMOUNT-@FREALRECAMOUNTFOR
             WHERE FBILLNO = @Fbillno
             ");
-            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@Fbillno", KDDbType.String, Fbillno), new SqlParam("@FREALRECAMOUNTFOR", KDDbType.String, FREALRECAMOUNTFOR));
+            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@Fbillno", KDDbType.String, Fbillno), new SqlParam("@FREALRECAMOUNTFOR", KDDbType.String, FREALRECAMOUNTFOR));
         }
 
         /// <summary>
@@ -329,7 +329,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             WHERE A.FID = @FID AND A.FSETTLEORGID != '100302' AND B.FREALRECAMOUNTFOR > 0 
             AND B.FSRCBILLTYPEID = 'SAL_SaleOrder'
             ");
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
             return resultData;
         }
         /// <summary>
@@ -355,7 +355,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             INNER JOIN T_SAL_RETURNSTOCKENTRY G ON G.FID = F.FSBILLID AND F.FSID = G.FENTRYID 
             WHERE A.FID = @FID AND B.FSOURCETYPE = 'AR_receivable' AND A.FSALEORGID <> '100302'
             ");
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
             return resultData;
         }
 
@@ -380,7 +380,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             // Returns an empty collection when no path row exists for the key.
             string SqlStr = string.Format(@"/*dialect*/   
             SELECT FTempPath FROM T_TempModelPath WHERE FKeyId  = @FID  ");
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
             return resultData;
         }
         /// <summary>
@@ -396,7 +396,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             string SqlStr = string.Format(@"/*dialect*/
             EXEC GETSAL_ORDERFidAndFENTRYID_TALVOTRA @FID
             ");
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
             return resultData;
         }
         /// <summary>
@@ -411,7 +411,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             ");
             // The returned collection is not used. The stored procedure does the whole
             // recalculation for the one entry.
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FENTRYID", KDDbType.String, FENTRYID));
+            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FENTRYID", KDDbType.String, FENTRYID));
         }
 
         /// <summary>
@@ -423,7 +423,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             string SqlStr = string.Format(@"/*dialect*/
             EXEC GETRETURNSTOCKSal_ORDERFidAndFentryid_TALVOTRA @FID
             ");
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
             return resultData;
         }
 
@@ -435,7 +435,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             string SqlStr = string.Format(@"/*dialect*/
             EXEC UpdatePRD_PPBOMLIkeM_TALVOTRA @FID
             ");
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
         }
 
 
@@ -444,7 +444,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             string SqlStr = string.Format(@"/*dialect*/
             EXEC TALVOTRA_UpdateSal_OrderF_VRYF_Combo_lsn @FID
             ");
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
         }
 
         /// <summary>
@@ -453,21 +453,21 @@ namespace GZ_RennoLix_ORDER.SqlManage
         /// <param name="ctx"></param>
         /// <param name="FID"></param>
         /// <returns></returns>
-        public static DynamicObjectCollection GetBuleFpFID(Context ctx, string FID)
+        public static DynamicObjectCollection GetBlueFpFID(Context ctx, string FID)
         {
             string SqlStr = string.Format(@"/*dialect*/
             EXEC GetLPFid_TALVOTRA @FID
             ");
             // The procedure's own result is discarded. The method then reads table GZ_AuditTHHZFP,
             // so the procedure must fill that table before the SELECT runs.
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
 
 
             // Reads only this red invoice's rows, so rows of other bills are not returned.
             string Str = string.Format(@"/*dialect*/
             SELECT * FROM GZ_AuditTHHZFP WHERE 红字发票FID = @FID
             ");
-            DynamicObjectCollection resultDataTe = DBServiceHelper.ExecuteDynamicObject(ctx, Str.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DynamicObjectCollection resultDataTe = DBServiceHelper.ExecuteDynamicObject(ctx, Str, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
 
             return resultDataTe;
         }
@@ -485,10 +485,10 @@ namespace GZ_RennoLix_ORDER.SqlManage
             ");
             // The procedure runs first so that TALVOTRA_AuditSal_OrderFP holds this invoice's rows
             // before the update and the select.
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
 
             // Overwrites the invoiced quantity and amount with the red invoice values, matching on
-            // blue invoice id and entry id. The join reads GZ_AuditTHHZFP, so GetBuleFpFID has to
+            // blue invoice id and entry id. The join reads GZ_AuditTHHZFP, so GetBlueFpFID has to
             // have filled it first.
             string Str = string.Format(@"/*dialect*/
             UPDATE A
@@ -496,7 +496,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             FROM TALVOTRA_AuditSal_OrderFP A 
             INNER JOIN GZ_AuditTHHZFP B ON A.开票FID = B.蓝字发票FID AND A.开票FENTRYID = B.蓝字发票FENTRYID   
             ");
-            DynamicObjectCollection resultDataTe = DBServiceHelper.ExecuteDynamicObject(ctx, Str.ToString());
+            DBServiceHelper.ExecuteDynamicObject(ctx, Str);
 
             string Stri = string.Format(@"/*dialect*/
             SELECT A.* FROM TALVOTRA_AuditSal_OrderFP A
@@ -504,7 +504,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             WHERE A.开票FID = @FID
             ");
             // Only this blue invoice's entries that the red invoice reverses, after the update.
-            DynamicObjectCollection resultDataI = DBServiceHelper.ExecuteDynamicObject(ctx, Stri.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DynamicObjectCollection resultDataI = DBServiceHelper.ExecuteDynamicObject(ctx, Stri, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
             return resultDataI;
         }
 
@@ -517,7 +517,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             string SqlStr = string.Format(@"/*dialect*/
             EXEC TrueUpdateSal_OrderF_INVOICEQTYAndF_F_INVOICEAMOUNTAndF_invoiceAmount_TH @FID,@FENTRYID,@F_INVOICEQTY,@F_F_INVOICEAMOUNT
             ");
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text,
+            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text,
                 new SqlParam("@FID", KDDbType.String, FID),
                 new SqlParam("@FENTRYID", KDDbType.String, FENTRYID),
                 new SqlParam("@F_INVOICEQTY", KDDbType.String, F_INVOICEQTY),
@@ -534,7 +534,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             string SqlStr = string.Format(@"/*dialect*/
             EXEC FalseUpdateSal_OrderF_INVOICEQTYAndF_F_INVOICEAMOUNTAndF_invoiceAmount_TH @FID,@FENTRYID,@F_INVOICEQTY,@F_F_INVOICEAMOUNT
             ");
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text,
+            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text,
                 new SqlParam("@FID", KDDbType.String, FID),
                 new SqlParam("@FENTRYID", KDDbType.String, FENTRYID),
                 new SqlParam("@F_INVOICEQTY", KDDbType.String, F_INVOICEQTY),
@@ -561,7 +561,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             WHERE A.FID = @FID 
             AND ABS(A.F_invoiceAmount) > ABS(B.FBillAllAmount)
             ");
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
             return resultData;
 
         }
@@ -573,13 +573,13 @@ namespace GZ_RennoLix_ORDER.SqlManage
             ");
             // The procedure fills TALVOTRA_AuditSal_OrderFP and its direct result is discarded.
             // The SELECT below reads this invoice's rows.
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
 
             //查询的是发票代表增票的时候获取单价，种票的时候获取开票金额
             string Stri = string.Format(@"/*dialect*/
             SELECT * FROM TALVOTRA_AuditSal_OrderFP WHERE 开票FID = @FID
             ");
-            DynamicObjectCollection resultDataI = DBServiceHelper.ExecuteDynamicObject(ctx, Stri.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DynamicObjectCollection resultDataI = DBServiceHelper.ExecuteDynamicObject(ctx, Stri, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
             return resultDataI;
         }
 
@@ -589,7 +589,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             string SqlStr = string.Format(@"/*dialect*/
             EXEC SaveCGRK_TALVOTRA @FID
             ");
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
 
             return resultData;
         }
@@ -599,7 +599,7 @@ namespace GZ_RennoLix_ORDER.SqlManage
             string SqlStr = string.Format(@"/*dialect*/
             EXEC SaveOrder_TALVOTRA @FID
             ");
-            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr.ToString(), null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
+            DynamicObjectCollection resultData = DBServiceHelper.ExecuteDynamicObject(ctx, SqlStr, null, null, CommandType.Text, new SqlParam("@FID", KDDbType.String, FID));
 
 
             return resultData;

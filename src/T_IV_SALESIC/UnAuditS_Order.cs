@@ -25,7 +25,7 @@ namespace GZ_RennoLix_ORDER.T_IV_SALESIC
                 DynamicObject item1 = item.DataEntity;
                 // A non-empty result is handled through the blue invoice FID it returns; otherwise
                 // the invoice's own sales order links are rolled back.
-                DynamicObjectCollection result = SqlManage.SqlManage.GetBuleFpFID(this.Context, Convert.ToString(item1["Id"]));
+                DynamicObjectCollection result = SqlManage.SqlManage.GetBlueFpFID(this.Context, Convert.ToString(item1["Id"]));
                 if (result.Count > 0)
                 {
                     foreach (var item2 in result)
