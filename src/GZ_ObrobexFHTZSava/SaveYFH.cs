@@ -27,7 +27,7 @@ namespace GZ_ObrobexFHTZSava
         /// <summary>
         /// Taken again at each save, so the stamp is the time of that save.
         /// </summary>
-        private DateTime now = DateTime.Now;
+        private DateTime now;
 
         public override void BeforeSave(BeforeSaveEventArgs e)
         {
